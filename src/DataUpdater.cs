@@ -111,10 +111,11 @@ public class DataUpdater : BaseAllSceneSingleton<DataUpdater>
 
         if (string.IsNullOrEmpty(www.error))
         {
+            int localVersion = GetLocalVersion();
             File.WriteAllBytes(targetPath, www.bytes);
             serverVersion = GetVersionFromFile(targetPath);
 
-            if (serverVersion > GetLocalVersion())
+            if (serverVersion > localVersion)
             {
                 StartCoroutine(DownloadDBFile());
             }
@@ -149,7 +150,7 @@ public class DataUpdater : BaseAllSceneSingleton<DataUpdater>
 
     private string GetUrl()
     {
-        return string.Format("http://203.0.113.15/request.php?name=archeryclub" +
+        return string.Format(UpdateConfig.Server + "/request.php?name=archeryclub" +
                              "&packagename={0}" +
                              "&chanal={1}" +
                              "&versioncode={2}" +

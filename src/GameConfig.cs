@@ -179,6 +179,7 @@ public class GameConfig
 		} else {
             TotalBull += 11;
 		}
+		CurData.Score = TotalBull;
 
 		if (bull == 0) {
             MissNum += 1;

@@ -100,7 +100,7 @@ public class GameData
 			tmp.TaskThreeScore = (int)tmpRow["taskthreescore"]; 
 			tmp.MoveSpeed = (int)tmpRow["movespeed"]; 
 			tmp.JianbaMode = (int)tmpRow["jianbatype"]; 
-			tmp.JianBaDistance = (double)tmpRow["jianbadistance"];
+			tmp.JianBaDistance = (float)(double)tmpRow["jianbadistance"];
 			tmp.Tip = (string)tmpRow["tip"]; 
 			tmp.HSpeed = (double)tmpRow["hspeed"];
 			// A repeated id replaces the earlier row, as the indexer assignment does in the other
@@ -149,6 +149,22 @@ public class GameData
 	}
 
 
+	public void DealMissionData()
+	{
+		string sqlQuery = string.Format("select * from missionconfig");
+		DataTable dt = Sql.ExecuteQuery (sqlQuery);
+		for (int i = 0, n = dt.Rows.Count; i < n; i++) {
+			var tmpRow = dt.Rows[i];
+			var tmp = new MissionConfig();
+			tmp.id = (int)tmpRow["id"];
+			tmp.name = (string)tmpRow["name"];
+			tmp.desc = (string)tmpRow["desc"];
+			tmp.reward = (int)tmpRow["reward"];
+			tmp.time = (int)tmpRow["time"];
+			MissionData[tmp.id] = tmp;
+		}
+	}
+
 	/// <summary>
 	/// Each loader writes its own dictionary, so their order does not matter.
 	/// </summary>
@@ -159,6 +175,7 @@ public class GameData
 		DealBowData();
 		DealArrowData();
 		DealHeroData();
+		DealMissionData();
 	}
 
 	private void overrideDBFile(string fileName)

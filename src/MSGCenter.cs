@@ -155,7 +155,7 @@ public class MSGCenter : BaseAllSceneSingleton<MSGCenter>
 
 }
 
-public class Msg
+public class Msg : MsgDefine
 {
 	public MsgDelegate _myDelegate;
 	public Msg(MsgDelegate callback)

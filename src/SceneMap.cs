@@ -13,10 +13,7 @@ public class SceneMap : SceneBase
     {
         BaseAllSceneSingleton<MSGCenter>.GetInstance().Register("Msg_PopCoinNotEnough", OnPopCoinNotEnough);
     }
-    /// <summary>
-    /// Unity only calls OnDestroy, so as spelled this never runs and the listener stays registered.
-    /// </summary>
-    void OnDestory()
+    void OnDestroy()
     {
         BaseAllSceneSingleton<MSGCenter>.GetInstance().Remove("Msg_PopCoinNotEnough", OnPopCoinNotEnough);
     }

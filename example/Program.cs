@@ -1,0 +1,88 @@
+// The start. Unity can't run here, so this plays Unity's player on the stand-in engine, and no more:
+// it loads scene 0 (SceneInit with its UIRoot), creates each scene's root object with its scene
+// script when that scene is loaded, and runs frames until the start scene is reached. Then it prints
+// what the game holds. Usage: dotnet run --project example [-- <save folder>]
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string saves = args.Length > 0
+            ? args[0]
+            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "archery");
+        Directory.CreateDirectory(saves);
+        Host.SetPaths(FindStreamingAssets(), Path.GetFullPath(saves));
+
+        SceneManager.sceneLoaded += (scene, mode) => CreateScene(scene.name);
+        SceneManager.LoadScene("init");
+        for (int frame = 0; SceneManager.GetActiveScene().name != "start"; frame++)
+        {
+            if (frame >= 600)
+            {
+                Console.Error.WriteLine("The start scene was not reached after 10 s of game time (scene: '"
+                    + SceneManager.GetActiveScene().name + "').");
+                return 1;
+            }
+            Host.Frame(1 / 60f);
+        }
+        Host.Frame(1 / 60f);
+
+        GameData data = GameData.GetInstance();
+        UserData user = UserData.GetInstance();
+        Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
+        Console.WriteLine("Tables: " + data.levelsData.Count + " levels, " + data.bowData.Count + " bows, "
+            + data.arrowData.Count + " arrows, " + data.HeroData.Count + " heroes, " + data.SignData.Count
+            + " sign days, " + data.MissionData.Count + " missions");
+        Console.WriteLine("Player: " + user.GetCoin() + " coins, bow " + user.GetEquipBow() + ", arrow "
+            + user.GetEquipArrow() + ", hero " + user.GetEquipHero() + ", latest level " + user.GetLatestLevel()
+            + ", signed today: " + (user.IsSignToday() ? "yes" : "no"));
+        Console.WriteLine("Saved in: " + Application.persistentDataPath);
+        return 0;
+    }
+
+    /// <summary>What Unity loads for a scene: its root object with the scene script (and its UIRoot).</summary>
+    private static void CreateScene(string sceneName)
+    {
+        GameObject root = new GameObject(sceneName);
+        root.SetActive(false);
+        switch (sceneName)
+        {
+            case "init":
+                root.AddComponent<SceneInit>().UIRoot = CreateUIRoot(root);
+                break;
+            case "loading":
+                root.AddComponent<SceneLoading>();
+                break;
+            case "start":
+                root.AddComponent<SceneStart>().UIRoot = CreateUIRoot(root);
+                break;
+        }
+        root.SetActive(true);
+    }
+
+    private static Transform CreateUIRoot(GameObject root)
+    {
+        GameObject ui = new GameObject("UIRoot", typeof(RectTransform));
+        ui.transform.SetParent(root.transform, false);
+        return ui.transform;
+    }
+
+    /// <summary>The repository's StreamingAssets folder, found upwards from the program.</summary>
+    private static string FindStreamingAssets()
+    {
+        for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+        {
+            string candidate = Path.Combine(dir.FullName, "StreamingAssets");
+            if (File.Exists(Path.Combine(candidate, "Archery_config.sqlite")))
+            {
+                return candidate;
+            }
+        }
+        throw new DirectoryNotFoundException("StreamingAssets with Archery_config.sqlite not found above "
+            + AppContext.BaseDirectory);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A tip queued by TipsManager and sent with Msg_Tips.
+/// </summary>
+public class TipInfo
+{
+}
