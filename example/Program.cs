@@ -21,9 +21,9 @@ public static class Program
         SceneManager.LoadScene("init");
         for (int frame = 0; SceneManager.GetActiveScene().name != "start"; frame++)
         {
-            if (frame >= 600)
+            if (frame >= 300)
             {
-                Console.Error.WriteLine("The start scene was not reached after 10 s of game time (scene: '"
+                Console.Error.WriteLine("The start scene was not reached after 5 s of game time (scene: '"
                     + SceneManager.GetActiveScene().name + "').");
                 return 1;
             }

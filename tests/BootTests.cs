@@ -8,8 +8,10 @@ public class BootTests
     [Fact]
     public void Boot_LoadsTablesAndProgressAndReachesTheStartScene()
     {
-        GameHost.Run(0);
-        Assert.Equal("start", SceneManager.GetActiveScene().name);
+        SceneManager.LoadScene("init");
+        GameHost.Run(1 / 60f);
+        Assert.Equal("init", SceneManager.GetActiveScene().name);
+        GameHost.RunUntil(() => SceneManager.GetActiveScene().name == "start", 5);
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Archery_config.sqlite")));
         GameData data = GameData.GetInstance();
         Assert.Equal(6, data.levelsData.Count);
