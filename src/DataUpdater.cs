@@ -109,7 +109,8 @@ public class DataUpdater : BaseAllSceneSingleton<DataUpdater>
             yield return new WaitForSeconds(0.02f);
         }
 
-        if (string.IsNullOrEmpty(www.error))
+        // A client that is not older than the server is answered with the data file, not a manifest.
+        if (string.IsNullOrEmpty(www.error) && www.text.StartsWith("{"))
         {
             int localVersion = GetLocalVersion();
             File.WriteAllBytes(targetPath, www.bytes);

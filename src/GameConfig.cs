@@ -210,7 +210,7 @@ public class GameConfig
 	{
 		// Factor is 1.2 + 0.4 × (medals − 1), so coins are paid even with 0 medals; TaskOneScore
 		// 100 with 3 medals gives 200.
-		Coin = Mathf.CeilToInt(config.TaskOneScore * (1.2f + (CurData.Metal - 1) * 0.4f));
+		Coin = (int)System.Math.Ceiling(config.TaskOneScore * (1.2m + (CurData.Metal - 1) * 0.4m));
 		UserData.GetInstance().AddCoin(Coin);
 		// Saved score and medals only ever rise.
 		int maxscore = data.Score;

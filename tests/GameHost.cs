@@ -19,6 +19,13 @@ public static class GameHost
     public static readonly string Saves = Path.Combine(Path.GetTempPath(), "archery-tests-" + Guid.NewGuid().ToString("N"));
     public static readonly string StreamingAssets = FindStreamingAssets();
 
+    /// <summary>The game boots as the test assembly loads, before any test touches it.</summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Boot()
+    {
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GameHost).TypeHandle);
+    }
+
     static GameHost()
     {
         Host.SetPaths(StreamingAssets, Saves);
@@ -50,7 +57,9 @@ public static class GameHost
     public static void GoTo(string view)
     {
         MSGCenter.GetInstance().RunListener(Msg.Msg_GoTo, view);
-        RunUntil(() => SceneManager.GetActiveScene().name == view);
+        bool loading = false;
+        RunUntil(() => (loading = loading || SceneManager.GetActiveScene().name == "loading")
+            && SceneManager.GetActiveScene().name == view);
         Run(0.1f);
     }
 

@@ -8,7 +8,9 @@ public class RoundTests
     public void RoundOfShooting_ArrowFliesTheShownCurveAndScoresByRing()
     {
         GameHost.GoTo("map");
+        GameHost.Find<ViewMap>().view.ScrollToPage(0);
         GameHost.GoTo("game");
+        Assert.Equal(1, GameConfig.LevelId);
         SceneBattle battle = GameHost.Find<SceneBattle>();
         ViewGame view = GameHost.Find<ViewGame>();
         List<object> results = GameHost.Listen(Msg.Msg_HitResult);
@@ -42,7 +44,6 @@ public class RoundTests
         GameHost.Run(1 / 60f);
         Arrow arrow = battle.LookCamera.Target.GetComponent<Arrow>();
         GameHost.RunUntil(() => arrow.ArrowHead.position.z >= center.position.z, 1);
-        System.Console.WriteLine("arrow " + arrow.transform.position + " center " + center.position + " angle " + GameConfig.GetInstance().Userangle);
         arrow.OnCollisionEnter(Host.Collide(center.parent.GetComponent<Collider>()));
         GameHost.Run(0.1f);
         Assert.Equal(new object[] { 11 }, results);

@@ -10,11 +10,6 @@ public class ScreenTests
 {
     private static readonly int[] SignCoins = { 20, 30, 40, 50, 60, 80, 100 };
 
-    public ScreenTests()
-    {
-        GameHost.Run(0);
-    }
-
     public class Ear : MonoBehaviour
     {
         public readonly List<object> Heard = new List<object>();
