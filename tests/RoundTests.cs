@@ -31,6 +31,8 @@ public class RoundTests
         Assert.Equal(GameConfig.StrenthLimite, GameConfig.GetInstance().strenth);
         Assert.Equal(100f, battle.Drawer.StartV, 3);
 
+        // Point 10 of the shown curve, 0.2 s out: 20 m at full strength, level 1's target.
+        Vector3 shown = battle.Drawer.transform.GetChild(9).position;
         view.Power.OnPointerUp();
         GameHost.Run(0.4f);
         while (firstViewDone.Count == 0)
@@ -43,9 +45,14 @@ public class RoundTests
         Transform center = GameConfig.GetInstance().Center;
         GameHost.Run(1 / 60f);
         Arrow arrow = battle.LookCamera.Target.GetComponent<Arrow>();
+        Assert.Equal(center.position.z, shown.z, 2);
+        Assert.InRange(Mathf.Abs(center.position.y - shown.y), 0, 0.043f);
         GameHost.RunUntil(() => arrow.ArrowHead.position.z >= center.position.z, 1);
         arrow.OnCollisionEnter(Host.Collide(center.parent.GetComponent<Collider>()));
         GameHost.Run(0.1f);
         Assert.Equal(new object[] { 11 }, results);
+        List<object> ready = GameHost.Listen(Msg.Msg_Ready);
+        GameHost.RunUntil(() => ready.Count > 0, 3);
+        Assert.Equal(GameConfig.GetInstance().config.ArrowNum - 1, GameConfig.GetInstance().ArrowNum);
     }
 }
