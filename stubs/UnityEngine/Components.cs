@@ -8,10 +8,6 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        public float length
-        {
-            get { return 0; }
-        }
     }
 
     public sealed class AudioSource : Behaviour
@@ -123,7 +119,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public Material[] sharedMaterials { get; set; } = new Material[0];
 
@@ -179,14 +174,11 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
     }
 
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
     }
 
     /// <summary>What physics hands to OnCollisionEnter; the host makes one with Host.Collide.</summary>

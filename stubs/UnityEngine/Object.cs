@@ -279,11 +279,6 @@ namespace UnityEngine
             Engine.Refresh(this);
         }
 
-        public bool CompareTag(string tag)
-        {
-            return tagName == tag;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -337,19 +332,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            List<T> found = new List<T>();
-            foreach (Component component in components)
-            {
-                if (component is T)
-                {
-                    found.Add((T)(object)component);
-                }
-            }
-            return found.ToArray();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -411,11 +393,6 @@ namespace UnityEngine
             set { owner.tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return owner.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return owner.GetComponent<T>();
@@ -424,11 +401,6 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             return owner.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return owner.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -463,10 +435,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return enabledFlag && (object)owner != null && owner.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour

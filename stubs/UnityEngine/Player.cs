@@ -77,7 +77,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -96,21 +95,15 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = seconds;
             deltaTime = seconds * scale;
-            unscaledTime += seconds;
             time += deltaTime;
         }
     }
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public static class Application
@@ -164,10 +157,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Return = 13,
-        Escape = 27,
-        Space = 32
+        Escape = 27
     }
 
     public enum TouchPhase
@@ -181,7 +171,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -230,10 +219,6 @@ namespace UnityEngine
             Console.WriteLine("Warning: " + message);
         }
 
-        public static void LogError(object message)
-        {
-            Console.Error.WriteLine("Error: " + message);
-        }
     }
 
     /// <summary>Settings and progress, written through to PlayerPrefs.json in persistentDataPath.</summary>
@@ -295,17 +280,6 @@ namespace UnityEngine
         {
             string stored = Get(key, "i:");
             return stored == null ? defaultValue : int.Parse(stored);
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0)
-        {
-            string stored = Get(key, "f:");
-            return stored == null ? defaultValue : float.Parse(stored, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static void SetString(string key, string value)

@@ -84,7 +84,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             if (url.StartsWith("http://") || url.StartsWith("https://"))
             {
                 Task.Run(() => Download(url));
@@ -126,8 +125,6 @@ namespace UnityEngine
             }
             done = true;
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {

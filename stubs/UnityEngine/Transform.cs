@@ -25,11 +25,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get { return (object)parentTransform == null ? this : parentTransform.root; }
-        }
-
         public int childCount
         {
             get { return children.Count; }
@@ -106,11 +101,6 @@ namespace UnityEngine
         public Transform FindChild(string n)
         {
             return Find(n);
-        }
-
-        public int GetSiblingIndex()
-        {
-            return (object)parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
         }
 
         public void SetSiblingIndex(int index)
@@ -193,16 +183,6 @@ namespace UnityEngine
             set { rotation = Quaternion.LookRotation(value); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 inParent = localPos + localRot * Vector3.Scale(localScl, point);
@@ -214,11 +194,6 @@ namespace UnityEngine
             Vector3 inParent = (object)parentTransform == null ? point : parentTransform.InverseTransformPoint(point);
             Vector3 unrotated = Quaternion.Inverse(localRot) * (inParent - localPos);
             return new Vector3(Divide(unrotated.x, localScl.x), Divide(unrotated.y, localScl.y), Divide(unrotated.z, localScl.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
         }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
