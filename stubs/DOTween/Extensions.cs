@@ -80,20 +80,12 @@ namespace DG.Tweening
             return t;
         }
 
-        /// <summary>Stops the tween where it is (or at its end when complete is true) and drops it.</summary>
-        public static void Kill(this Tween t, bool complete = false)
+        /// <summary>Stops the tween where it is and drops it.</summary>
+        public static void Kill(this Tween t)
         {
             if (t == null || !t.active || t.sequenceParent != null)
             {
                 return;
-            }
-            if (complete)
-            {
-                if (t.loops < 0)
-                {
-                    t.loops = t.completedLoops + 1;
-                }
-                t.Advance(0, true);
             }
             t.KillNow();
         }
