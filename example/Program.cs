@@ -1,9 +1,12 @@
 // The start. Unity can't run here, so this plays Unity's player on the stand-in engine, and no more:
 // it loads scene 0 (SceneInit with its UIRoot), creates each scene's root object with its scene
 // script when that scene is loaded, and runs frames until the start scene is reached. Then it prints
-// what the game holds. Usage: dotnet run --project example [-- <save folder>]
+// what the game holds. Usage: dotnet run --project example [-- <save folder>]; the update server's
+// address is read from ARCHERY_UPDATE_SERVER, by default the stand-in server's (http://127.0.0.1:8765).
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -16,6 +19,7 @@ public static class Program
             : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "archery");
         Directory.CreateDirectory(saves);
         Host.SetPaths(FindStreamingAssets(), Path.GetFullPath(saves));
+        UpdateConfig.Server = Environment.GetEnvironmentVariable("ARCHERY_UPDATE_SERVER") ?? "http://127.0.0.1:8765";
 
         SceneManager.sceneLoaded += (scene, mode) => CreateScene(scene.name);
         SceneManager.LoadScene("init");
@@ -29,7 +33,12 @@ public static class Program
             }
             Host.Frame(1 / 60f);
         }
-        Host.Frame(1 / 60f);
+        // As the player keeps running, 2 s of frames at its pace let the data update be answered.
+        for (int frame = 0; frame < 120; frame++)
+        {
+            Host.Frame(1 / 60f);
+            Thread.Sleep(1000 / 60);
+        }
 
         GameData data = GameData.GetInstance();
         UserData user = UserData.GetInstance();
@@ -40,6 +49,8 @@ public static class Program
         Console.WriteLine("Player: " + user.GetCoin() + " coins, bow " + user.GetEquipBow() + ", arrow "
             + user.GetEquipArrow() + ", hero " + user.GetEquipHero() + ", latest level " + user.GetLatestLevel()
             + ", signed today: " + (user.IsSignToday() ? "yes" : "no"));
+        Console.WriteLine("Data version " + DataUpdater.GetInstance().GetLocalVersion() + ", sign-in coins by day: "
+            + string.Join(", ", data.SignData.Values.Select(day => day.coin)));
         Console.WriteLine("Saved in: " + Application.persistentDataPath);
         return 0;
     }

@@ -218,6 +218,7 @@ public class GameData
 			Debug.Log ("ERROR: the file DB named " + fileName
 			           + " doesn't exist in the StreamingAssets Folder, please copy it there.");
 		}
+		SetLocalVersion(GetClientVersion());
 
 	}
 

@@ -13,6 +13,7 @@ public class SceneInit : SceneBase {
 		SoundManager.GetInstance ();
 		LayerOderManager.GetInstance ();
 		BaseAllSceneSingleton<KeyListener>.GetInstance ();
+		DataUpdater.GetInstance ().BeginUpdateData ();
 		// Saved flags default to 0 for removead and 1 for guide, so a fresh install shows the
 		// guide.
 		SDKManager.RemoveAD = PlayerPrefs.GetInt ("removead", 0);

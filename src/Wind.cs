@@ -38,8 +38,8 @@ public class Wind : MonoBehaviour
                     winds[i].SetActive(false);
                 }
 
-                // Wind direction 0 turns every marker 180 degrees to point the other way.
-                if (GameConfig.GetInstance().WindDir == 0)
+                // Wind direction -1 turns every marker 180 degrees to point the other way.
+                if (GameConfig.GetInstance().WindDir == -1)
                 {
                     winds[i].transform.localEulerAngles = new Vector3(0, 0, 180);
                 }

@@ -29,6 +29,8 @@ public static class GameHost
     static GameHost()
     {
         Host.SetPaths(StreamingAssets, Saves);
+        // The boot asks the update server; nothing listens on this port, so it answers no update.
+        UpdateConfig.Server = "http://127.0.0.1:9";
         SceneManager.sceneLoaded += (scene, mode) => CreateScene(scene.name);
         RegisterPrefabs();
         SceneManager.LoadScene("init");

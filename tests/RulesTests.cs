@@ -399,6 +399,23 @@ public class RulesTests
     }
 
     [Fact]
+    public void Wind_GaugeLightsTheStrengthsMarkerAndPointsWithTheDirection()
+    {
+        GameConfig cfg = GameConfig.GetInstance();
+        Wind gauge = GameHost.Spawn<Wind>();
+        cfg.Wind = 2.3f;
+        cfg.WindDir = -1;
+        gauge.FreshWind();
+        Assert.Equal(new[] { false, false, true, false, false }, gauge.winds.Select(w => w.activeSelf));
+        Assert.Equal(180, gauge.winds[2].transform.localEulerAngles.z, 3);
+        Assert.Equal("2.3", gauge.num.text);
+        cfg.WindDir = 1;
+        gauge.FreshWind();
+        Assert.Equal(0, gauge.winds[2].transform.localEulerAngles.z, 3);
+        UnityEngine.Object.Destroy(gauge.gameObject);
+    }
+
+    [Fact]
     public void DrawGravityCurve_WindMovesTheFlightAlongXAndTheAimStopTurnsTheLaunch()
     {
         GameConfig cfg = GameConfig.GetInstance();
@@ -482,6 +499,7 @@ public class RulesTests
     {
         DataUpdater updater = DataUpdater.GetInstance();
         File.Delete(UpdateTests.Manifest);
+        File.Delete(UpdateTests.Saved + ".db");
         Assert.Equal(0, updater.GetLocalVersion());
         UpdateTests.Serve(101, File.ReadAllBytes(UpdateTests.Bundled + ".db"), () =>
         {

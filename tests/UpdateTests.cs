@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class UpdateTests
@@ -19,27 +22,34 @@ public class UpdateTests
     }
 
     [Fact]
-    public void ConfigDataUpdate_UnpacksTheBundledDataThenDownloadsTheServersNewerData()
+    public void ConfigDataUpdate_TheBootUnpacksTheBundledDataDownloadsTheServersNewerDataAndTheNextBootKeepsIt()
     {
-        byte[] tables = File.ReadAllBytes(Bundled + ".sqlite");
-        byte[] served = File.ReadAllBytes(Bundled + ".db");
-        // The same data, with its size written in the header (bytes 5-12).
-        BitConverter.GetBytes((long)tables.Length).CopyTo(served, 5);
+        // Newer data: sign-in day 3 pays 777 coins instead of 40.
+        byte[] served = File.ReadAllBytes(Path.Combine(GameHost.StreamingAssets, "..", "tests", "data", "Archery_config.db"));
         Serve(101, served, () =>
         {
             DataUpdater updater = DataUpdater.GetInstance();
             File.Delete(Manifest);
             File.WriteAllBytes(Saved + ".sqlite", new byte[0]);
-            updater.BeginUpdateData();
-            Assert.Equal(tables, File.ReadAllBytes(Saved + ".sqlite"));
-            Assert.Equal(100, updater.GetLocalVersion());
+            Boot();
+            Assert.Equal(40, GameData.GetInstance().SignData[3].coin);
 
-            File.Delete(Saved + ".sqlite");
-            Download(() => File.Exists(Saved + ".sqlite"));
+            Download(() => File.Exists(Saved + ".db") && File.ReadAllBytes(Saved + ".db").SequenceEqual(served));
             Assert.Equal(101, updater.GetLocalVersion());
-            Assert.Equal(served, File.ReadAllBytes(Saved + ".db"));
-            Assert.Equal(tables, File.ReadAllBytes(Saved + ".sqlite"));
+
+            // The next start of the game: GameData is created anew.
+            typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Boot();
+            Assert.Equal(777, GameData.GetInstance().SignData[3].coin);
+            Assert.Equal(101, updater.GetLocalVersion());
         });
+    }
+
+    private static void Boot()
+    {
+        SceneManager.LoadScene("init");
+        GameHost.Run(1 / 60f);
+        GameHost.RunUntil(() => SceneManager.GetActiveScene().name == "start");
     }
 
     internal static void Download(Func<bool> done)
@@ -73,6 +83,7 @@ public class UpdateTests
             File.Delete(Saved + ".db");
             File.Delete(Manifest);
             Directory.Delete(dir, true);
+            GameData.GetInstance().GetData();
         }
     }
 }

@@ -1,12 +1,13 @@
 // Stand-in for the game's update server, which is not here: it answers request.php on the
 // loopback address only, from the two files it is given. While the client's dataversion is older
 // than the manifest's, it answers the manifest ({"dataversion": N}); once it is not, the LZMA data
-// file. Run: dotnet run --project stubs/UpdateServer -- <manifest.json> <data.db> [port]
+// file. Run: dotnet run --project stubs/UpdateServer -- <manifest.json> <data.db> [port, 8765]
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 
 public sealed class UpdateServer : IDisposable
@@ -89,10 +90,10 @@ public sealed class UpdateServer : IDisposable
             Console.Error.WriteLine("usage: UpdateServer <manifest.json> <data.db> [port]");
             Environment.Exit(2);
         }
-        using (UpdateServer server = new UpdateServer(args[0], args[1], args.Length > 2 ? int.Parse(args[2]) : 0))
+        using (UpdateServer server = new UpdateServer(args[0], args[1], args.Length > 2 ? int.Parse(args[2]) : 8765))
         {
-            Console.WriteLine("Serving " + server.Address + "/request.php; press Enter to stop.");
-            Console.ReadLine();
+            Console.WriteLine("Serving " + server.Address + "/request.php; press Ctrl+C to stop.");
+            Thread.Sleep(Timeout.Infinite);
         }
     }
 }
