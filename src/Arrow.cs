@@ -182,7 +182,7 @@ public class Arrow : MonoBehaviour
                 IsLanded = true;
                 myTransform.SetParent(go.transform,true);
 
-                StartCoroutine(DelayPostHitPos(GetComponent<Collider>().transform));
+                StartCoroutine(DelayPostHitPos(go.transform));
 
                 BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener(Msg.Msg_CameReturn, null);
                 BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener(Msg.Msg_JianbaDown, null);
@@ -196,9 +196,12 @@ public class Arrow : MonoBehaviour
             IsLanded = true;
             myTransform.SetParent(go.transform, true);
 
-            BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener(Msg.Msg_CameReturn, null);
+            if (!IsLeave)
+            {
+                BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener(Msg.Msg_CameReturn, null);
 
-            GameConfig.GetInstance().OneShootResult(0);
+                GameConfig.GetInstance().OneShootResult(0);
+            }
             StartCoroutine(DelayDestroyEff());
         }
     }

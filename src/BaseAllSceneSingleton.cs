@@ -34,7 +34,7 @@ public class BaseAllSceneSingleton<T> : MonoBehaviour where T:Component
             _instance = gameObject.AddComponent<T>();
             gameObject.name = _instance.GetType().Name;
             gameObject.hideFlags = HideFlags.DontSave;
-            gameObject.hideFlags = HideFlags.HideInHierarchy;
+            gameObject.hideFlags |= HideFlags.HideInHierarchy;
         }
         return _instance;
     }

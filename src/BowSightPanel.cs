@@ -8,6 +8,7 @@ public class BowSightPanel : MonoBehaviour,LayerOderInterface
 {
     public Text Price;
     public RectTransform bg;
+    private bool act;
     // Start is called before the first frame update
     void Start()
     {
@@ -43,6 +44,10 @@ public class BowSightPanel : MonoBehaviour,LayerOderInterface
 
     public void OnClickOK()
     {
+        if (act)
+        {
+            return;
+        }
         // Deducts 100 coins, then sends Msg_GameUIRefresh so the new balance is shown.
         UserData.GetInstance().AddCoin(-100);
         OutToAct();
@@ -66,6 +71,7 @@ public class BowSightPanel : MonoBehaviour,LayerOderInterface
 
     public void OutToAct()
     {
+        act = true;
         // Slides up to y 1800; the panel is destroyed only after the tween ends.
         Sequence sq = DOTween.Sequence();
         sq.Append(bg.DOAnchorPos(new Vector2(0, 1800), 0.3f).SetEase(Ease.OutSine));

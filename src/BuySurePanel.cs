@@ -13,6 +13,7 @@ public class BuySurePanel : MonoBehaviour, LayerOderInterface
     public RectTransform bg;
     public Text text;
     public Text descText;
+    private bool act;
 
     /// <summary>
     /// Must be set before Start runs, since Start reads it straight away.
@@ -64,6 +65,10 @@ public class BuySurePanel : MonoBehaviour, LayerOderInterface
 
     public void OnClickOk()
     {
+        if (act)
+        {
+            return;
+        }
         // Takes the coins without checking the balance first; the caller has to do that check.
         UserData.GetInstance().AddCoin(-data.price);
         OutToAct();
@@ -82,6 +87,7 @@ public class BuySurePanel : MonoBehaviour, LayerOderInterface
 
     public void OutToAct()
     {
+        act = true;
         Sequence seq = DOTween.Sequence();
         // Slides the box up out of view, then destroys the whole dialog.
         seq.Append(bg.DOAnchorPos(new Vector2(0, 1800), 0.3f).SetEase(Ease.OutSine));

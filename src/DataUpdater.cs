@@ -174,22 +174,23 @@ public class DataUpdater : BaseAllSceneSingleton<DataUpdater>
     {
         SevenZip.Compression.LZMA.Decoder decoder = new SevenZip.Compression.LZMA.Decoder();
 
-        FileStream input = new FileStream(inFile, FileMode.Open);
-        FileStream output = new FileStream(outFile, FileMode.Create);
+        using (FileStream input = new FileStream(inFile, FileMode.Open))
+        using (FileStream output = new FileStream(outFile, FileMode.Create))
+        {
+            // Read the decoder properties
+            byte[] properties = new byte[5];
+            input.Read(properties, 0, 5);
 
-        // Read the decoder properties
-        byte[] properties = new byte[5];
-        input.Read(properties, 0, 5);
+            // Read in the decompress file size.
+            byte[] fileLengthBytes = new byte[8];
+            input.Read(fileLengthBytes, 0, 8);
+            long fileLength = BitConverter.ToInt64(fileLengthBytes, 0);
 
-        // Read in the decompress file size.
-        byte[] fileLengthBytes = new byte[8];
-        input.Read(fileLengthBytes, 0, 8);
-        long fileLength = BitConverter.ToInt64(fileLengthBytes, 0);
-
-        decoder.SetDecoderProperties(properties);
-        decoder.Code(input, output, input.Length, fileLength, null);
-        output.Flush();
-        output.Close();
-        input.Close();
+            decoder.SetDecoderProperties(properties);
+            decoder.Code(input, output, input.Length, fileLength, null);
+            output.Flush();
+            output.Close();
+            input.Close();
+        }
     }
 }

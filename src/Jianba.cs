@@ -113,6 +113,6 @@ public class Jianba : MonoBehaviour
 
     public void OnDidShoot(object data)
     {
-        transform.position = new Vector3(0, 0.019f, transform.position.z);
+        transform.position = new Vector3(0, JianBaMode == 1 ? 0.019f : 0.01f, transform.position.z);
     }
 }

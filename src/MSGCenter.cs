@@ -167,7 +167,7 @@ public class Msg : MsgDefine
 	{
 		// UnityEngine.Object overrides Equals, so a destroyed component compares equal to null.
 		// This skips listeners whose object was destroyed.
-		if(this._myDelegate != null && this._myDelegate.Target.Equals(null) == false)//是null或者空
+		if(this._myDelegate != null && (this._myDelegate.Target == null || this._myDelegate.Target.Equals(null) == false))//是null或者空
 		{
 			this._myDelegate(data);
 		}

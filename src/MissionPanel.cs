@@ -16,6 +16,7 @@ public class MissionPanel : MonoBehaviour,LayerOderInterface
     public Text   MissionReward;
 
     public RectTransform    bg;
+    private bool act;
 
     public List<GameObject> pics = new List<GameObject>(); 
 
@@ -97,6 +98,7 @@ public class MissionPanel : MonoBehaviour,LayerOderInterface
 
     public void OutToAct()
     {
+        act = true;
         Sequence sequence = DOTween.Sequence();
 
         sequence.Append(bg.DOAnchorPos(new Vector2(0, 1800), 0.3f).SetEase(Ease.OutSine));
@@ -113,6 +115,7 @@ public class MissionPanel : MonoBehaviour,LayerOderInterface
 
     public void OutToAndFreshIn()
     {
+        act = true;
         Sequence sequence = DOTween.Sequence();
 
         sequence.Append(bg.DOAnchorPos(new Vector2(0, 1800), 0.3f).SetEase(Ease.OutSine));
@@ -123,6 +126,7 @@ public class MissionPanel : MonoBehaviour,LayerOderInterface
 
             curIndex    = index;
             mode        = 1;
+            act         = false;
             InitUI();
 
             StartCoroutine(IntoAct1());
@@ -134,6 +138,10 @@ public class MissionPanel : MonoBehaviour,LayerOderInterface
 
     public void OnClickMid()
     {
+        if (act)
+        {
+            return;
+        }
         if (mode == 1)
         {
             OutToAct();

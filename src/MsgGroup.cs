@@ -23,7 +23,7 @@ public class MsgGroup
 			foreach (Msg imsg in this.Msgs)
 			{
 				msg = imsg;
-				if(msg != null && msg._myDelegate!= null && msg._myDelegate.Target.Equals(null) == false)//是null或者空
+				if(msg != null && msg._myDelegate!= null && (msg._myDelegate.Target == null || msg._myDelegate.Target.Equals(null) == false))//是null或者空
 				{
 					msg.Excute(data);
 				}else{

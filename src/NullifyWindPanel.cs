@@ -8,6 +8,7 @@ public class NullifyWindPanel : MonoBehaviour, LayerOderInterface
 {
     public Text Price;
     public RectTransform bg;
+    private bool act;
     // Start is called before the first frame update
     void Start()
     {
@@ -42,6 +43,10 @@ public class NullifyWindPanel : MonoBehaviour, LayerOderInterface
 
     public void OnClickOK()
     {
+        if (act)
+        {
+            return;
+        }
         // Charges 100 coins and sets removeWind before Msg_GameUIRefresh is sent.
         UserData.GetInstance().AddCoin(-100);
         GameConfig.GetInstance().removeWind = true;
@@ -66,6 +71,7 @@ public class NullifyWindPanel : MonoBehaviour, LayerOderInterface
 
     public void OutToAct()
     {
+        act = true;
         // The panel is destroyed only after the 0.3 s slide to y 1800 finishes.
         Sequence sq = DOTween.Sequence();
         sq.Append(bg.DOAnchorPos(new Vector2(0, 1800), 0.3f).SetEase(Ease.OutSine));

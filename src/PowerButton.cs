@@ -81,10 +81,10 @@ public class PowerButton : MonoBehaviour
         {
             return;
         }
-        inMove = true;
         contrl = PlayerPrefs.GetInt("contrl", 1);
         if (ready && canTouch)
         {
+            inMove = true;
             parent.OnPowerDown();
             GameConfig.GetInstance().ShouldDraw = true;
             touch = true;
@@ -196,7 +196,7 @@ public class PowerButton : MonoBehaviour
 
     public void OnPointerUp()
     {
-        if (!ready)
+        if (!ready || !inMove)
         {
             return;
         }

@@ -22,6 +22,7 @@ public class RatePanel : MonoBehaviour, LayerOderInterface {
     }
     float count;
     bool startCount;
+    bool act;
     public void Update () {
         if (startCount)
         {
@@ -31,6 +32,10 @@ public class RatePanel : MonoBehaviour, LayerOderInterface {
 
     public void OnClickRate()
     {
+        if (act)
+        {
+            return;
+        }
         // Rating pays 20 coins and saves a flag, before the store page opens.
         UserData.GetInstance().AddCoin(20);
         PlayerPrefs.SetInt("HaveRate",1);
@@ -40,6 +45,10 @@ public class RatePanel : MonoBehaviour, LayerOderInterface {
 
     public void OnClickClose()
     {
+        if (act)
+        {
+            return;
+        }
         OutToAct();
 
     }
@@ -51,6 +60,7 @@ public class RatePanel : MonoBehaviour, LayerOderInterface {
 
     public void OutToAct()
     {
+        act = true;
         Sequence seq = DOTween.Sequence();
         seq.Append(bg.DOAnchorPos(new Vector2(0, 1800), 0.3f).SetEase(Ease.OutSine));
         seq.AppendCallback(delegate ()

@@ -596,8 +596,10 @@ public class SDKManager : MonoBehaviour
             {
                 using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
-                    AndroidJavaObject u = dicToMap(dic);
-                    jo.CallStatic("RecordEvent", key, u, count);
+                    using (AndroidJavaObject u = dicToMap(dic))
+                    {
+                        jo.CallStatic("RecordEvent", key, u, count);
+                    }
                 }
             }
         }

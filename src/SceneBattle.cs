@@ -246,6 +246,7 @@ public class SceneBattle : SceneBase
     void DestroyJianba()
     {
         Destroy(Jianba.gameObject);
+        Jianba = null;
     }
 
     public void OnRetry(object data)

@@ -119,6 +119,10 @@ public class SettingPanel : MonoBehaviour, LayerOderInterface
 
     public void OnClickClose()
     {
+        if(act)
+        {
+            return;
+        }
         OutToAct();
     }
 

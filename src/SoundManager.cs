@@ -152,7 +152,7 @@ public class SoundManager
         {
             AudioClip clip = this.GetAudioClip(path);
 
-            s.PlayOneShot(clip);
+            s.PlayOneShot(clip, volumScale);
 
             s.loop = loop;
         }

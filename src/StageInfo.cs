@@ -14,6 +14,7 @@ public class StageInfo : MonoBehaviour, LayerOderInterface
     public Text TargetScore;
 
     public RectTransform bg;
+    private bool act;
     void Start()
     {
         Init();
@@ -53,6 +54,10 @@ public class StageInfo : MonoBehaviour, LayerOderInterface
 
     public void OnClickOK()
     {
+        if (act)
+        {
+            return;
+        }
         OutToAct();
     }
 
@@ -70,6 +75,7 @@ public class StageInfo : MonoBehaviour, LayerOderInterface
     /// </summary>
     public void OutToAct()
     {
+        act = true;
         Sequence seq = DOTween.Sequence();
         seq.Append(bg.DOAnchorPos(new Vector2(0, 1800), 0.3f).SetEase(Ease.OutSine));
         seq.AppendCallback(() =>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -15,8 +16,13 @@ public class RoundTests
         ViewGame view = GameHost.Find<ViewGame>();
         List<object> results = GameHost.Listen(Msg.Msg_HitResult);
         List<object> firstViewDone = GameHost.Listen(Msg.Msg_FirstViewDone);
-        GameHost.Find<StageInfo>().OnClickOK();
+        List<object> hitPos = GameHost.Listen(Msg.Msg_SendHitPos);
+        List<object> ready = GameHost.Listen(Msg.Msg_Ready);
+        StageInfo stage = GameHost.Find<StageInfo>();
+        stage.OnClickOK();
+        stage.OnClickOK();
         GameHost.Run(0.5f);
+        Assert.Single(ready);
         HeroCtrl hero = battle.Hero.GetComponent<HeroCtrl>();
         hero.Dagong();
         hero.OnDidDagong();
@@ -51,7 +57,9 @@ public class RoundTests
         arrow.OnCollisionEnter(Host.Collide(center.parent.GetComponent<Collider>()));
         GameHost.Run(0.1f);
         Assert.Equal(new object[] { 11 }, results);
-        List<object> ready = GameHost.Listen(Msg.Msg_Ready);
+        // The hit point is sent in the target's own space.
+        Assert.Equal(center.parent.InverseTransformPoint(arrow.GetHitPos()), (Vector3)hitPos.Single());
+        ready.Clear();
         GameHost.RunUntil(() => ready.Count > 0, 3);
         Assert.Equal(GameConfig.GetInstance().config.ArrowNum - 1, GameConfig.GetInstance().ArrowNum);
     }

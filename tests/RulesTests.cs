@@ -77,7 +77,9 @@ public class RulesTests
         EndRound(11, 11);
         Assert.Empty(winAnim);
         int coins = UserData.GetInstance().GetCoin();
-        GameHost.Find<RatePanel>().OnClickRate();
+        RatePanel rate = GameHost.Find<RatePanel>();
+        rate.OnClickRate();
+        rate.OnClickRate();
         GameHost.Run(1);
         Assert.Equal(coins + 20, UserData.GetInstance().GetCoin());
         Assert.NotNull(GameHost.Find<WinPanel>());
@@ -100,6 +102,8 @@ public class RulesTests
         lose.OnClickRetry();
         GameHost.Run(1);
         Assert.True(lose == null);
+        // The retry sets up a new target at once.
+        Assert.True(cfg.Center != null);
         Assert.Equal(new[] { cfg.config.ArrowNum, 0 }, new[] { cfg.ArrowNum, cfg.TotalBull });
 
         List<object> continued = GameHost.Listen(Msg.Msg_ContinueGame);
@@ -359,6 +363,23 @@ public class RulesTests
     }
 
     [Fact]
+    public void Arrow_AShotScoredAsFlownPastIsNotScoredAgainByAnObstacle()
+    {
+        Round(1);
+        Arrow arrow = GameHost.Spawn<Arrow>();
+        GameHost.Run(1 / 60f);
+        List<object> results = GameHost.Listen(Msg.Msg_HitResult);
+        GameObject obstacle = new GameObject("obstacle");
+        obstacle.tag = "obstacle";
+        arrow.IsShooted = true;
+        arrow.IsLeave = true;
+        arrow.OnCollisionEnter(Host.Collide(obstacle.AddComponent<BoxCollider>()));
+        GameHost.Run(0.1f);
+        Assert.Empty(results);
+        UnityEngine.Object.Destroy(obstacle);
+    }
+
+    [Fact]
     public void PowerButton_ReadyDrawsTheWindInItsRangeAndTheDragGivesTheAngle()
     {
         PowerButton power = Round(1).Power;
@@ -380,6 +401,12 @@ public class RulesTests
         Assert.All(drawn, w => Assert.InRange(Math.Abs(w), 1, 2));
         Assert.True(drawn.Min() < 0 && drawn.Max() > 0);
         cfg.config = config;
+
+        // A press and release while not ready leave the next press free to start the pull.
+        power.OnDidShoot(null);
+        power.OnPointerDown();
+        power.OnPointerUp();
+        power.OnContinue(null);
 
         float angle = -1;
         power.callBack = f => angle = f;

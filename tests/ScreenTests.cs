@@ -220,6 +220,7 @@ public class ScreenTests
         panel = GameHost.Find<MissionPanel>();
         Assert.Equal("COLLECT", panel.ButtonTxt.text);
         panel.OnClickMid();
+        panel.OnClickMid();
         GameHost.Run(1);
         Assert.Equal(coins + mission.reward, user.GetCoin());
         Assert.True(button.CangetMission.activeSelf);
@@ -331,6 +332,15 @@ public class ScreenTests
         center.Register(id, heard.Add);
         Host.Frame(0.01f);
         Assert.Equal(new object[] { 1 }, heard);
+        center.Remove(id, heard.Add);
+
+        // A static method listens as well as an object's.
+        center.Register(id, GC.KeepAlive);
+        center.Register(id, heard.Add);
+        center.RunListener(id, 3);
+        Host.Frame(0.01f);
+        Assert.Equal(new object[] { 1, 3 }, heard);
+        center.Remove(id, GC.KeepAlive);
         center.Remove(id, heard.Add);
     }
 

@@ -413,6 +413,7 @@ public class ShopAndMapTests
         NullifyWindPanel wind = GameHost.Find<NullifyWindPanel>();
         Assert.Same(UIRoot, wind.transform.parent);
         wind.OnClickOK();
+        wind.OnClickOK();
         GameHost.Run(1);
         Assert.True(wind == null);
         Assert.Equal(0, User.GetCoin());
@@ -442,6 +443,7 @@ public class ShopAndMapTests
         BowSightPanel sight = GameHost.Spawn<BowSightPanel>(UIRoot);
         GameHost.Run(0.7f);
         sight.OnClickOK();
+        sight.OnClickOK();
         GameHost.Run(1);
         Assert.Equal(900, User.GetCoin());
 
@@ -449,6 +451,7 @@ public class ShopAndMapTests
         GameHost.Run(0.7f);
         Assert.Contains(">300<", arrows.text.text);
         Assert.Equal("Function : Wind - " + GameData.GetInstance().arrowData[2].Defend, arrows.descText.text);
+        arrows.OnClickOk();
         arrows.OnClickOk();
         GameHost.Run(1);
         Assert.Equal(600, User.GetCoin());
