@@ -109,8 +109,7 @@ public class DataUpdater : BaseAllSceneSingleton<DataUpdater>
             yield return new WaitForSeconds(0.02f);
         }
 
-        // A client that is not older than the server is answered with the data file, not a manifest.
-        if (string.IsNullOrEmpty(www.error) && www.text.StartsWith("{"))
+        if (string.IsNullOrEmpty(www.error))
         {
             int localVersion = GetLocalVersion();
             File.WriteAllBytes(targetPath, www.bytes);
@@ -131,7 +130,7 @@ public class DataUpdater : BaseAllSceneSingleton<DataUpdater>
 
     public IEnumerator DownloadDBFile()
     {
-        WWW www = new WWW(GetUrl());
+        WWW www = new WWW(UpdateConfig.Server + "/" + UpdateConfig.DBFile + ".db");
 
         // Wait for download to complete.
         yield return www;

@@ -39,7 +39,10 @@ public class UpdateTests
 
             // The next start of the game: GameData is created anew.
             typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            FieldInfo answered = typeof(DataUpdater).GetField("serverVersionLoaded", BindingFlags.NonPublic | BindingFlags.Instance);
+            answered.SetValue(updater, false);
             Boot();
+            Download(() => (bool)answered.GetValue(updater));
             Assert.Equal(777, GameData.GetInstance().SignData[3].coin);
             Assert.Equal(101, updater.GetLocalVersion());
         });
@@ -66,11 +69,11 @@ public class UpdateTests
         string dir = Path.Combine(Path.GetTempPath(), "archery-server-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         File.WriteAllText(Path.Combine(dir, "manifest.json"), "{\"dataversion\": " + version + "}");
-        File.WriteAllBytes(Path.Combine(dir, "data.db"), data);
+        File.WriteAllBytes(Path.Combine(dir, "Archery_config.db"), data);
         string address = UpdateConfig.Server;
         try
         {
-            using (UpdateServer server = new UpdateServer(Path.Combine(dir, "manifest.json"), Path.Combine(dir, "data.db")))
+            using (UpdateServer server = new UpdateServer(Path.Combine(dir, "manifest.json"), Path.Combine(dir, "Archery_config.db")))
             {
                 UpdateConfig.Server = server.Address;
                 test();

@@ -1,12 +1,11 @@
-// Stand-in for the game's update server, which is not here: it answers request.php on the
-// loopback address only, from the two files it is given. While the client's dataversion is older
-// than the manifest's, it answers the manifest ({"dataversion": N}); once it is not, the LZMA data
-// file. Run: dotnet run --project stubs/UpdateServer -- <manifest.json> <data.db> [port, 8765]
+// Stand-in for the game's update server, which is not here: it answers on the loopback address
+// only, from the two files it is given: request.php with the manifest ({"dataversion": N}), and
+// /<data file's name> (the game asks for Archery_config.db) with the LZMA data file.
+// Run: dotnet run --project stubs/UpdateServer -- <manifest.json> <Archery_config.db> [port, 8765]
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -63,16 +62,13 @@ public sealed class UpdateServer : IDisposable
     {
         using (HttpListenerResponse response = context.Response)
         {
-            int clientVersion;
-            if (context.Request.Url.AbsolutePath != "/request.php"
-                || !int.TryParse(context.Request.QueryString["dataversion"], out clientVersion))
+            string path = context.Request.Url.AbsolutePath;
+            if (path != "/request.php" && path != "/" + Path.GetFileName(dataPath))
             {
                 response.StatusCode = 404;
                 return;
             }
-            byte[] manifest = File.ReadAllBytes(manifestPath);
-            int serverVersion = JsonDocument.Parse(manifest).RootElement.GetProperty("dataversion").GetInt32();
-            byte[] body = clientVersion < serverVersion ? manifest : File.ReadAllBytes(dataPath);
+            byte[] body = File.ReadAllBytes(path == "/request.php" ? manifestPath : dataPath);
             response.ContentLength64 = body.Length;
             response.OutputStream.Write(body, 0, body.Length);
         }
@@ -87,12 +83,12 @@ public sealed class UpdateServer : IDisposable
     {
         if (args.Length < 2)
         {
-            Console.Error.WriteLine("usage: UpdateServer <manifest.json> <data.db> [port]");
+            Console.Error.WriteLine("usage: UpdateServer <manifest.json> <Archery_config.db> [port]");
             Environment.Exit(2);
         }
         using (UpdateServer server = new UpdateServer(args[0], args[1], args.Length > 2 ? int.Parse(args[2]) : 8765))
         {
-            Console.WriteLine("Serving " + server.Address + "/request.php; press Ctrl+C to stop.");
+            Console.WriteLine("Serving " + server.Address + "/request.php and /" + Path.GetFileName(args[1]) + "; press Ctrl+C to stop.");
             Thread.Sleep(Timeout.Infinite);
         }
     }
