@@ -13,7 +13,7 @@ public class Aroud : MonoBehaviour {
 	void LateUpdate () {
 		// Yaw grows by RotateSpeed degrees per second, pitch is kept and roll is forced to zero.
 		if (around)
-			myTransform.localEulerAngles = new Vector3 (myTransform.localEulerAngles.x,(float)( myTransform.localEulerAngles.y + RotateSpeed * Time.deltaTime),0);
+			myTransform.localEulerAngles = new Vector3 (myTransform.localEulerAngles.x,myTransform.localEulerAngles.y + RotateSpeed * Time.deltaTime,0);
 	}
 
 	public void EnableAround(bool b)

@@ -104,7 +104,7 @@ public class LookArrow : MonoBehaviour {
 		{
 			// Euler angles come back in 0 to 360, so values above 180 are shifted to signed form
 			// before clamping; for example, 350 becomes -10.
-			float angle =(float) (transform.localEulerAngles.y +0.5f * dir * RotateSpeed*Time.deltaTime);
+			float angle = transform.localEulerAngles.y +0.5f * dir * RotateSpeed*Time.deltaTime;
 			if(angle > 180)
 			{
 				angle -= 360;
@@ -117,7 +117,7 @@ public class LookArrow : MonoBehaviour {
 		
 		if(Lakai && Hero != null)
 		{
-			float angle =(float) (Hero.transform.localEulerAngles.y +0.5f * dir * RotateSpeed*Time.deltaTime);
+			float angle = Hero.transform.localEulerAngles.y +0.5f * dir * RotateSpeed*Time.deltaTime;
 			if(angle > 180)
 			{
 				angle -= 360;
@@ -130,7 +130,7 @@ public class LookArrow : MonoBehaviour {
 		
 		if(Lakai && Hero != null)
 		{
-			float angle =(float) (Hero.transform.localEulerAngles.y +0.5f * dir * RotateSpeed*Time.deltaTime);
+			float angle = Hero.transform.localEulerAngles.y +0.5f * dir * RotateSpeed*Time.deltaTime;
 			if(angle > 180)
 			{
 				angle -= 360;

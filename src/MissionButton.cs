@@ -55,8 +55,8 @@ public class MissionButton : MonoBehaviour
                 // Remaining seconds are the mission's duration minus seconds since lastTime; e.g.
                 // a 600 s mission started 150 s ago shows 450.
                 timeOffset = GameData.GetInstance().MissionData[UserData.GetInstance().GetLastMissionType()].time - UserData.GetTimeOffset(
-                    (DateTime) System.DateTime.Now
-                    , (DateTime) lastTime);
+                    System.DateTime.Now
+                    , lastTime);
 
                 // When the time runs out, InitUI re-reads the saved state so the slot can switch
                 // to the collect state.
@@ -69,7 +69,7 @@ public class MissionButton : MonoBehaviour
                     time.text = UtilFunction.ConvertToTimeStr(timeOffset);
                     // Fill is elapsed over duration, so it rises from 0 to 1 as the mission runs;
                     // e.g. 150 of 600 s gives 0.25.
-                    progressImage.fillAmount = (float) UserData.GetTimeOffset((DateTime) System.DateTime.Now, (DateTime) lastTime)
+                    progressImage.fillAmount = (float) UserData.GetTimeOffset(System.DateTime.Now, lastTime)
                              / (float)GameData.GetInstance().MissionData[missionType].time;
                 }
             }
@@ -125,7 +125,7 @@ public class MissionButton : MonoBehaviour
             progressObj.SetActive(true);
 
             timeOffset = GameData.GetInstance().MissionData[missionType].time - UserData.GetTimeOffset(
-                (DateTime)System.DateTime.Now, (DateTime)lastTime);
+                System.DateTime.Now, lastTime);
 
             time.text = UtilFunction.ConvertToTimeStr(timeOffset);
 
@@ -135,7 +135,7 @@ public class MissionButton : MonoBehaviour
             self.interactable = false;
             time.gameObject.SetActive(true);
 
-            progressImage.fillAmount = (float)UserData.GetTimeOffset((DateTime)System.DateTime.Now, (DateTime)lastTime)
+            progressImage.fillAmount = (float)UserData.GetTimeOffset(System.DateTime.Now, lastTime)
                                         / (float)GameData.GetInstance().MissionData[missionType].time;
         }
     }

@@ -328,7 +328,7 @@ public class PowerButton : MonoBehaviour
         float min = (float)GameConfig.GetInstance().config.WindMin;
         // A minimum of zero or below is raised to 0.1. A maximum of zero or below gives no wind at
         // all.
-        min = min <= 0 ? (float)(0.1) : min;
+        min = min <= 0 ? 0.1f : min;
         float max = (float)GameConfig.GetInstance().config.WindMax;
         if (max <= 0)
         {
