@@ -128,8 +128,7 @@ public class Arrow : MonoBehaviour
         // Trail effects exist only for types up to 3; higher arrow types reuse trail 3.
         type     = type > 3 ? 3 : type;
 
-        const string pre = "prefab/arrow/tuowei";
-        string path = pre + type;
+        string path = "prefab/arrow/tuowei" + type;
 
         eff = (GameObject)GameObject.Instantiate(LoadingManager.GetInstance().GetObject(path));
         eff.transform.SetParent(transform, false);

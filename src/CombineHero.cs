@@ -105,7 +105,7 @@ public class CombineHero : MonoBehaviour
         string bowPath = "prefab/bow/gong" + UserData.GetInstance().GetEquipBow();
         _GetSkinMeshInfo(Resources.Load(bowPath) as GameObject, avatarInstanceInfo.info);//Bow
 
-        avatarInstanceInfo.go = Generate(this.gameObject, avatarInstanceInfo.info.skmr); ;
+        avatarInstanceInfo.go = Generate(this.gameObject, avatarInstanceInfo.info.skmr);
         avatarInstanceInfo.go.name += "_";
 
         EquipBowArrow();
@@ -140,8 +140,6 @@ public class CombineHero : MonoBehaviour
 
     public GameObject Generate(GameObject root, Dictionary<string, SkinMeshInfo> _skmr)
     {
-        float ft = Time.realtimeSinceStartup;
-
         List<CombineInstance> combineInstances = new List<CombineInstance>();
         List<Material> materials = new List<Material>();
         List<Transform> bones = new List<Transform>();

@@ -70,7 +70,6 @@ public class DataUpdater : BaseAllSceneSingleton<DataUpdater>
 
     public int GetLocalVersion()
     {
-        string sourceFirstPath = Path.Combine(Application.streamingAssetsPath, UpdateConfig.VersionFile);
         string targetPath = Path.Combine(Application.persistentDataPath, UpdateConfig.VersionFile);
         
         if (!File.Exists(targetPath))

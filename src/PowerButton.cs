@@ -174,7 +174,6 @@ public class PowerButton : MonoBehaviour
         float ang = Vector2.Angle(new Vector2(1, 0), dir);
         ang = 180 - ang;
         ang = ang > 90 ? 90 : ang;
-        float rot = 0;     
         // Mapped onto 0..180, then divided by 180. For example, straight down gives 0, horizontal
         // gives 0.5 and straight up gives 1.
         if (movePoint.anchoredPosition.y < 0)

@@ -82,8 +82,7 @@ public class SceneBattle : SceneBase
         SetObstacle();
 
         //播战斗背景音乐
-        string sound = "Fight";
-        MicData mic = new MicData(sound, true);
+        MicData mic = new MicData("Fight", true);
         MSGCenter.GetInstance().RunListener("PLAY_BGM", mic);
 
         // Current data is reset before Msg_StartGame is sent, in the same order OnRetry uses.
@@ -159,8 +158,7 @@ public class SceneBattle : SceneBase
     /// </summary>
     private void SetObstacle()
     {
-        string str = string.Empty;
-        str = GameConfig.GetInstance().GetJianBa();
+        string str = GameConfig.GetInstance().GetJianBa();
         GameObject obstacle = Instantiate(LoadingManager.GetInstance().GetObject(str)) as GameObject;
         Obstacle = obstacle.transform;
     }

@@ -65,11 +65,9 @@ public class SceneLoading : MonoBehaviour {
 
 	public void OnSceneLoadComplete(object data)
 	{
-		string lastView = LoadingManager.lastView;
-		string curView = LoadingManager.curView;
 		// Resources are freed before the new scene is loaded.
 		LoadingManager.GetInstance ().UnLoadLastViewRes ();
-		SceneManager.LoadScene(curView);
+		SceneManager.LoadScene(LoadingManager.curView);
 
 	}	
 }

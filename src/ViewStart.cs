@@ -45,8 +45,7 @@ public class ViewStart : MonoBehaviour,LayerOderInterface
         // settings are open.
         daily.interactable = false;
 
-        const string mapName = "map";
-        BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener(Msg.Msg_GoTo, mapName);
+        BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener(Msg.Msg_GoTo, "map");
     }
 
     public void OnClickSetting()
@@ -59,8 +58,7 @@ public class ViewStart : MonoBehaviour,LayerOderInterface
 
     public void OnClickShop()
     {
-        const string shopName = "shop";
-        BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener(Msg.Msg_GoTo, shopName);
+        BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener(Msg.Msg_GoTo, "shop");
     }
 
     public void OnSoundClick()
