@@ -40,16 +40,15 @@ public class AnimalJianba : MonoBehaviour
         source = GetComponent<AudioSource>();
         source.loop = false;
 
-		float x = GameConfig.GetInstance().config.JianBaDistance;
-		float y = 0f;
+		float distance = GameConfig.GetInstance().config.JianBaDistance;
         // Random sideways offset of up to 1.5 units either side, so each spawn sits at a different
         // x.
-        float z = Random.Range(-1.5f, 1.5f);
+        float offset = Random.Range(-1.5f, 1.5f);
 		// Distance is measured from the shooter, so the preset length is subtracted to get the
 		// world z.
-		float height = x - GameConfig.PreLen;
+		float z = distance - GameConfig.PreLen;
 
-        transform.position = new Vector3(0 + y + z, 0.15f, height);
+        transform.position = new Vector3(offset, 0.15f, z);
 
         // A nonzero starting tilt means the target was laid down, so it rises on its own.
         if (myTransform.localEulerAngles.x > 0)

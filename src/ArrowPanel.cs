@@ -20,7 +20,7 @@ public class ArrowPanel : MonoBehaviour
     /// <summary>
     /// Holds the arrow models; list slot i is arrow id i + 1.
     /// </summary>
-    private List<GameObject> bows = new List<GameObject>();
+    private List<GameObject> arrows = new List<GameObject>();
     /// <summary>
     /// 1-based id of the arrow on show, kept between 1 and limite.
     /// </summary>
@@ -53,13 +53,13 @@ public class ArrowPanel : MonoBehaviour
         for (int i = 0; i < limite; i++)
         {
             string str = "prefab/arrow/jian" + (i + 1).ToString();
-            GameObject bow = GameObject.Instantiate(LoadingManager.GetInstance().GetObject(str)) as GameObject;
+            GameObject arrow = GameObject.Instantiate(LoadingManager.GetInstance().GetObject(str)) as GameObject;
             // Models go on the "shop" layer and spin through ArrowAround.
-            bow.transform.localScale = Vector3.one * 1.4f;
-            bow.layer = LayerMask.NameToLayer("shop");
-            bow.SetActive(false);
-            bow.AddComponent<ArrowAround>();
-            bows.Add(bow);
+            arrow.transform.localScale = Vector3.one * 1.4f;
+            arrow.layer = LayerMask.NameToLayer("shop");
+            arrow.SetActive(false);
+            arrow.AddComponent<ArrowAround>();
+            arrows.Add(arrow);
         }
 
         this.RefreshBow();
@@ -105,11 +105,11 @@ public class ArrowPanel : MonoBehaviour
         {
             if (i + 1 == index)
             {
-                bows[i].SetActive(true);
+                arrows[i].SetActive(true);
             }
             else
             {
-                bows[i].SetActive(false);
+                arrows[i].SetActive(false);
             }
         }
     }
@@ -164,9 +164,9 @@ public class ArrowPanel : MonoBehaviour
         for (int i = 0; i < limite; i++)
         {
             // Destroys only the first limite entries, so the list has to be full.
-            GameObject.Destroy(bows[i]);
+            GameObject.Destroy(arrows[i]);
         }
-        bows.Clear();
+        arrows.Clear();
     }
 
 
@@ -174,16 +174,16 @@ public class ArrowPanel : MonoBehaviour
     {
         for (int i = 0; i < limite; i++)
         {
-            if (bows[i])
+            if (arrows[i])
             {
-                bows[i].SetActive(false);
+                arrows[i].SetActive(false);
             }
         }
     }
     public void OnDisable()
     {
         // Before Start fills the list there is nothing to hide.
-        if (bows != null && bows.Count != 0)
+        if (arrows != null && arrows.Count != 0)
         {
             HideBows();
         }
@@ -197,7 +197,7 @@ public class ArrowPanel : MonoBehaviour
 
     public void OnEnable()
     {
-        if (bows != null && bows.Count != 0)
+        if (arrows != null && arrows.Count != 0)
         {
             RefreshBow();
         }

@@ -13,7 +13,7 @@ public class HeroPanel : MonoBehaviour
     public Text EquipTxt;
     public Image Coin;
     public ShopToggleGroup tgroup;
-    private List<GameObject> bows = new List<GameObject>();
+    private List<GameObject> heroes = new List<GameObject>();
     private int index = 1;
     /// <summary>
     /// Must match the number of GGShop prefabs and the ids present in HeroData.
@@ -36,12 +36,12 @@ public class HeroPanel : MonoBehaviour
         for (int i = 0; i < limite; i++)
         {
             string str = "prefab/hero/GGShop" + (i + 1).ToString();
-            GameObject bow = GameObject.Instantiate(LoadingManager.GetInstance().GetObject(str)) as GameObject;
-            bow.SetActive(false);
+            GameObject hero = GameObject.Instantiate(LoadingManager.GetInstance().GetObject(str)) as GameObject;
+            hero.SetActive(false);
             // Fixed pose for the hero model in the shop.
-            bow.transform.localPosition = new Vector3(0, -0.78f, 0.67f);
-            bow.transform.localEulerAngles = new Vector3(0, 173, 0);
-            bows.Add(bow);
+            hero.transform.localPosition = new Vector3(0, -0.78f, 0.67f);
+            hero.transform.localEulerAngles = new Vector3(0, 173, 0);
+            heroes.Add(hero);
         }
 
         this.RefreshBow();
@@ -87,11 +87,11 @@ public class HeroPanel : MonoBehaviour
         {
             if (i + 1 == index)
             {
-                bows[i].SetActive(true);
+                heroes[i].SetActive(true);
             }
             else
             {
-                bows[i].SetActive(false);
+                heroes[i].SetActive(false);
             }
         }
     }
@@ -141,9 +141,9 @@ public class HeroPanel : MonoBehaviour
     {
         for (int i = 0; i < limite; i++)
         {
-            GameObject.Destroy(bows[i]);
+            GameObject.Destroy(heroes[i]);
         }
-        bows.Clear();
+        heroes.Clear();
     }
 
 
@@ -151,16 +151,16 @@ public class HeroPanel : MonoBehaviour
     {
         for (int i = 0; i < limite; i++)
         {
-            if (bows[i])
+            if (heroes[i])
             {
-                bows[i].SetActive(false);
+                heroes[i].SetActive(false);
             }
         }
     }
     public void OnDisable()
     {
         // Before Start fills the list there is nothing to hide.
-        if (bows != null && bows.Count != 0)
+        if (heroes != null && heroes.Count != 0)
         {
             HideBows();
         }
@@ -169,7 +169,7 @@ public class HeroPanel : MonoBehaviour
 
     public void OnEnable()
     {
-        if (bows != null && bows.Count != 0)
+        if (heroes != null && heroes.Count != 0)
         {
             RefreshBow();
         }

@@ -40,19 +40,18 @@ public class Jianba : MonoBehaviour
         source = GetComponent<AudioSource>();
         source.loop = false;
 
-        float x = GameConfig.GetInstance().config.JianBaDistance;
-        float y = 0;
+        float distance = GameConfig.GetInstance().config.JianBaDistance;
 
-		float height = x - GameConfig.PreLen;
+		float z = distance - GameConfig.PreLen;
 		
         // Mode 1 sits slightly higher than the others.
         if (JianBaMode == 1)
         {
-            transform.position = new Vector3(0+y, 0.019f, height);
+            transform.position = new Vector3(0, 0.019f, z);
         }
         else
         {
-            transform.position = new Vector3(0+y, 0.01f, height);
+            transform.position = new Vector3(0, 0.01f, z);
         }
 
         // Publishes this target's center so other code reads it from GameConfig.

@@ -84,28 +84,28 @@ public class SDKManager : MonoBehaviour
 
     public void PayResult(string s)
     {
-        int money = 0;
+        int item = 0;
         if (s.Contains("099"))
         {
-            money = 6;
+            item = 6;
         }
         else if (s.Contains("299"))
         {
-            money = 1;
+            item = 1;
         }
         else if (s.Contains("499"))
         {
-            money = 2;
+            item = 2;
         }
         else if (s.Contains(".999"))
         {
-            money = 3;
+            item = 3;
         }
         else if (s.Contains("1999"))
         {
-            money = 4;
+            item = 4;
         }
-        MSGCenter.GetInstance().RunListener("Msg_PaySuccess", money);
+        MSGCenter.GetInstance().RunListener("Msg_PaySuccess", item);
     }
     #region Comment
 

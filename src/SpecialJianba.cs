@@ -52,12 +52,10 @@ public class SpecialJianba : MonoBehaviour
         source = GetComponent<AudioSource>();
         source.loop = false;
 
-        float y = 0;
-
         // Placed two units nearer than the other targets.
-        float height = GameConfig.GetInstance().config.JianBaDistance - GameConfig.PreLen - 2;
+        float z = GameConfig.GetInstance().config.JianBaDistance - GameConfig.PreLen - 2;
 
-        transform.position = new Vector3(0 + y+0, 0.15f, height);
+        transform.position = new Vector3(0, 0.15f, z);
 
         yidong = true;
 

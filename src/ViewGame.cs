@@ -317,9 +317,9 @@ public class ViewGame : MonoBehaviour, LayerOderInterface {
 	}
 	public void OnShowRevive(object data)
 	{
-		GameObject rate = Instantiate (LoadingManager.GetInstance ().GetObject ("prefab/ui/revivePanel"))as GameObject;
-		rate.transform.SetParent(this.transform.parent,false);
-		rate.transform.SetAsLastSibling ();
+		GameObject revive = Instantiate (LoadingManager.GetInstance ().GetObject ("prefab/ui/revivePanel"))as GameObject;
+		revive.transform.SetParent(this.transform.parent,false);
+		revive.transform.SetAsLastSibling ();
 	}
 	public void OnLagongBegin(object data)
 	{
