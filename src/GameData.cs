@@ -30,7 +30,7 @@ public class GameData
 			_instance = new GameData();
 			// The file is copied before SqliteDatabase is constructed, so the copy is in place
 			// first.
-			_instance.overrideDBFile("Archery_config.sqlite");
+			_instance.overrideDBFile(UpdateConfig.DBFile + ".sqlite");
 			_instance.Sql = new SqliteDatabase();
 		}
 		return _instance;

@@ -13,7 +13,7 @@ public class SqliteDatabase
 	public SqliteDatabase()
 	{
 		var builder = new Microsoft.Data.Sqlite.SqliteConnectionStringBuilder();
-		builder.DataSource = Path.Combine(Application.persistentDataPath, "Archery_config.sqlite");
+		builder.DataSource = Path.Combine(Application.persistentDataPath, UpdateConfig.DBFile + ".sqlite");
 		// ReadOnly never creates the file, so a missing file fails at query time.
 		builder.Mode = Microsoft.Data.Sqlite.SqliteOpenMode.ReadOnly;
 		builder.Pooling = false;
