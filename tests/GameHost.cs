@@ -185,7 +185,7 @@ public static class GameHost
         return part;
     }
 
-    // ---- the game's prefabs and scenes, as far as the jobs open them ----
+    // ---- the game's prefabs and scenes, as far as the tests open them ----
 
     private static void RegisterPrefabs()
     {
