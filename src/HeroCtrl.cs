@@ -46,16 +46,16 @@ public class HeroCtrl : MonoBehaviour
     {
         if (lakai) //如果拉开了弓，确定 箭方向    GameConfig.angle,  GameConfig.flag
         {  
-            Vector3 vector = new Vector3(0, 0, 1); //箭筒和弓构成的初始直线
+            Vector3 forward = new Vector3(0, 0, 1); //箭筒和弓构成的初始直线
             // Rotating forward (0,0,1) about the X axis by the hand arrow's pitch, e.g. 30° gives
             // a vector 30° off forward, so the angle below equals that tilt up or down.
-            Vector3 vector2 = Quaternion.AngleAxis(combine.GetHandArowTransform().eulerAngles.x, new Vector3(1f, 0, 0)) * vector; //箭筒的旋转直线
+            Vector3 aim = Quaternion.AngleAxis(combine.GetHandArowTransform().eulerAngles.x, new Vector3(1f, 0, 0)) * forward; //箭筒的旋转直线
 
-            GameConfig.GetInstance().angle = Vector3.Angle(vector, vector2); //直线 和 旋转直线的夹角
+            GameConfig.GetInstance().angle = Vector3.Angle(forward, aim); //直线 和 旋转直线的夹角
 
             // Vector3.Angle is unsigned, so flag carries the up or down sign separately; a level
             // aim (y == 0) counts as down.
-            if (vector2.y > 0) //判断向上还是向下射箭
+            if (aim.y > 0) //判断向上还是向下射箭
             {
                 GameConfig.GetInstance().flag = 1f;
             }

@@ -50,8 +50,8 @@ public class LosePanel : MonoBehaviour, LayerOderInterface
         // Background music drops to 20% while the fail effect plays; OnDestroy restores full
         // volume and stops the effect.
         SoundManager.GetInstance().SetBGMVolume(0.2f);
-        MicData micD1 = new MicData("fail", false);
-        BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener("PLAY_EFFECT", micD1);
+        MicData micData = new MicData("fail", false);
+        BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener("PLAY_EFFECT", micData);
     }
 
     void OnDestroy()

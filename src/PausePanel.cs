@@ -226,8 +226,8 @@ public class PausePanel : MonoBehaviour, LayerOderInterface
     {
         // The handedness setting flips between 1 (right hand) and 2 (left hand). The default is 1.
         // PowerButton reads it on every press.
-        int mode = PlayerPrefs.GetInt("contrl", 1);
-        if (mode == 1)
+        int ctrl = PlayerPrefs.GetInt("contrl", 1);
+        if (ctrl == 1)
         {
             PlayerPrefs.SetInt("contrl", 2);
         }

@@ -6,8 +6,8 @@ public class PicCarmeraPos : MonoBehaviour {
 	void Start () {
 		float dis = GameConfig.GetInstance().config.JianBaDistance;
 		// Placed 1.72 short of JianBaDistance minus PreLen along z.
-		float f = dis - GameConfig.PreLen - 1.72f;
-		transform.position = new Vector3(3.9f,1.43f,f);
+		float z = dis - GameConfig.PreLen - 1.72f;
+		transform.position = new Vector3(3.9f,1.43f,z);
 	}
 	
 	// Update is called once per frame

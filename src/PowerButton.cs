@@ -337,10 +337,10 @@ public class PowerButton : MonoBehaviour
         {
             GameConfig.GetInstance().Wind = Random.Range(min, max);
         }
-        // The int overload of Range excludes 11, so r is 0..10. That makes -1 come up 5 times in
-        // 11 and +1 come up 6 times in 11.
-        int r = Random.Range(0, 11);
-        if (r < 5)
+        // The int overload of Range excludes 11, so roll is 0..10. That makes -1 come up 5 times
+        // in 11 and +1 come up 6 times in 11.
+        int roll = Random.Range(0, 11);
+        if (roll < 5)
         {
             GameConfig.GetInstance().WindDir = -1;
         }

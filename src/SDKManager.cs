@@ -249,7 +249,7 @@ public class SDKManager : MonoBehaviour
 
     #region 全屏广告
 
-    public static void ShowFullScreenAd(int z)
+    public static void ShowFullScreenAd(int position)
     {
         if (RemoveAD == 1)
             return;
@@ -259,13 +259,13 @@ public class SDKManager : MonoBehaviour
             {
                 using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
-                    jo.CallStatic("showFullScreenADDirectly", z);
+                    jo.CallStatic("showFullScreenADDirectly", position);
                 }
             }
         }
         else if (Application.platform == platIOS)
         {
-            string str = "{\"page\":\"main\",\"position\":\"" + z + "\",\"gapEnable\":\"false\"}";
+            string str = "{\"page\":\"main\",\"position\":\"" + position + "\",\"gapEnable\":\"false\"}";
             MetaUnity.invokeMeta(5, str);
         }
     }
@@ -446,8 +446,8 @@ public class SDKManager : MonoBehaviour
 
     public static void ShowLoadingAD()
     {
-        bool isFull = IsNativeAble();
-        if (isFull)
+        bool nativeAble = IsNativeAble();
+        if (nativeAble)
         {
             if (GetNativeWithBanner())
                 ShowBanner();
@@ -596,9 +596,9 @@ public class SDKManager : MonoBehaviour
             {
                 using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
-                    using (AndroidJavaObject u = dicToMap(dic))
+                    using (AndroidJavaObject map = dicToMap(dic))
                     {
-                        jo.CallStatic("RecordEvent", key, u, count);
+                        jo.CallStatic("RecordEvent", key, map, count);
                     }
                 }
             }
