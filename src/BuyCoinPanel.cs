@@ -91,12 +91,12 @@ public class BuyCoinPanel : MonoBehaviour, LayerOderInterface {
 
         OutToAct();
 		// The data is the purchased item index; 1 to 4 give coins, 6 gives no coins.
-		int i = (int)data;
+		int index = (int)data;
         GameObject tip = Instantiate (LoadingManager.GetInstance ().GetObject ("prefab/ui/tipsPanel")) as GameObject;
 		tip.transform.SetParent (ManagerScene.CurScene.GetComponent<SceneBase> ().UIRoot, false);
 		string tips = string.Empty;
         bool purchaseMoney = true;
-		switch (i) 
+		switch (index) 
 		{
 		case 1:
 			tips = "You got 5,000 coins!\nAd Removed!";

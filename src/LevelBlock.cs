@@ -59,9 +59,9 @@ public class LevelBlock : MonoBehaviour
         
         f = Mathf.Clamp(f, 0, 1);
 
-        var s = 1 - 0.2f * f;
+        var scale = 1 - 0.2f * f;
 
-        this.transform.localScale = Vector3.one * s;
+        this.transform.localScale = Vector3.one * scale;
 
     }
 

@@ -68,8 +68,7 @@ public class MSGCenter : BaseAllSceneSingleton<MSGCenter>
 			MsgGroup msgGroup = this.ContainsId(id);
 			if(msgGroup != null)
 			{
-				bool b = msgGroup.ContainsMsg(callback);
-				if(b)
+				if(msgGroup.ContainsMsg(callback))
 				{
 					msgGroup.RemoveMsg(callback);
 				}
@@ -144,8 +143,7 @@ public class MSGCenter : BaseAllSceneSingleton<MSGCenter>
 	/// <returns>The identifier.</returns>
 	/// <param name="id">Identifier.</param>
 	private MsgGroup ContainsId(string id){
-		bool b = this.dic.ContainsKey(id);
-		if(b)
+		if(this.dic.ContainsKey(id))
 		{
 			return this.dic[id];
 		}

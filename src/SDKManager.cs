@@ -341,8 +341,7 @@ public class SDKManager : MonoBehaviour
 		}
 		else if (Application.platform == platIOS)
 		{
-			string s = "{\"page\":\"main\",\"entry\":\"\"}";
-			MetaUnity.invokeMeta(9, s);
+			MetaUnity.invokeMeta(9, "{\"page\":\"main\",\"entry\":\"\"}");
             return IOSAdManager.GetInstance().hasNative;
 		}
 		return false;
