@@ -16,8 +16,8 @@ public class Aroud : MonoBehaviour {
 			myTransform.localEulerAngles = new Vector3 (myTransform.localEulerAngles.x,myTransform.localEulerAngles.y + RotateSpeed * Time.deltaTime,0);
 	}
 
-	public void EnableAround(bool b)
+	public void EnableAround(bool enable)
 	{
-		around = b;
+		around = enable;
 	}
 }

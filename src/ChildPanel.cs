@@ -22,11 +22,11 @@ public class ChildPanel : MonoBehaviour
     }
 
 
-    public void OnValueChange(bool b)
+    public void OnValueChange(bool isOn)
     {
         // Only the toggle being switched on sends the message, so switching one tab for another
         // sends it once.
-        if (b)
+        if (isOn)
         {
             BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener("Msg_ShopChangeTab", name);
         }

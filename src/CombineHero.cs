@@ -229,10 +229,10 @@ public class CombineHero : MonoBehaviour
     {
     }
 
-    public void EnbaleArrow(bool b)
+    public void EnbaleArrow(bool active)
     {
         // Throws if no mount was found, because arrow is then never set.
-        arrow.SetActive(b);
+        arrow.SetActive(active);
     }
 
     public void ResetHeroToSetupPos()

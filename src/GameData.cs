@@ -43,9 +43,9 @@ public class GameData
 		return PlayerPrefs.GetInt("version", 0);
 	}
 
-	public static void SetLocalVersion(int v)
+	public static void SetLocalVersion(int version)
 	{
-		PlayerPrefs.SetInt("version", v);
+		PlayerPrefs.SetInt("version", version);
 	}
 
 	public static int GetClientVersion()
@@ -59,12 +59,12 @@ public class GameData
 		string sqlQuery = string.Format("select * from signconfig");
 		DataTable dt = Sql.ExecuteQuery (sqlQuery);
 		for (int i = 0, n = dt.Rows.Count; i < n; i++) {
-			var tmpRow = dt.Rows[i];
-			var tmp = new SignConfig();
-			tmp.day = (int)tmpRow["day"];
-			tmp.sign = false;
-			tmp.coin = (int)tmpRow["coin"];
-			SignData[tmp.day] = tmp;
+			var row = dt.Rows[i];
+			var config = new SignConfig();
+			config.day = (int)row["day"];
+			config.sign = false;
+			config.coin = (int)row["coin"];
+			SignData[config.day] = config;
 		}
 	}
 
@@ -73,12 +73,12 @@ public class GameData
 		string sqlQuery = string.Format("select * from heroconfig");
 		DataTable dt = Sql.ExecuteQuery (sqlQuery);
 		for (int i = 0, n = dt.Rows.Count; i < n; i++) {
-			var tmpRow = dt.Rows[i];
-			var tmp = new HeroConfig();
-			tmp.id = (int)tmpRow["id"];
-			tmp.name = (string)tmpRow["name"];
-			tmp.price = (int)tmpRow["price"];
-			HeroData[tmp.id] = tmp;
+			var row = dt.Rows[i];
+			var config = new HeroConfig();
+			config.id = (int)row["id"];
+			config.name = (string)row["name"];
+			config.price = (int)row["price"];
+			HeroData[config.id] = config;
 		}
 	}
 
@@ -87,31 +87,31 @@ public class GameData
 		string sqlQuery = string.Format("select * from levelconfig");
 		DataTable dt = Sql.ExecuteQuery (sqlQuery);
 		for (int i = 0, n = dt.Rows.Count; i < n; i++) {
-			var tmpRow = dt.Rows[i];
-			var tmp = new LevelConfig();
+			var row = dt.Rows[i];
+			var config = new LevelConfig();
 			// Each unboxing cast needs the cell's exact type; a null or differently typed cell
 			// throws.
-			tmp.id = (int)tmpRow["id"];
-			tmp.WindMin = (double)tmpRow["windmin"];
-			tmp.WindMax = (double)tmpRow["windmax"]; 
-			tmp.ArrowNum = (int)tmpRow["arrownum"]; 
-			tmp.TaskOneScore = (int)tmpRow["taskonescore"]; 
-			tmp.TaskTwoScore = (int)tmpRow["tasktwoscore"];
-			tmp.TaskThreeScore = (int)tmpRow["taskthreescore"]; 
-			tmp.MoveSpeed = (int)tmpRow["movespeed"]; 
-			tmp.JianbaMode = (int)tmpRow["jianbatype"]; 
-			tmp.JianBaDistance = (float)(double)tmpRow["jianbadistance"];
-			tmp.Tip = (string)tmpRow["tip"]; 
-			tmp.HSpeed = (double)tmpRow["hspeed"];
+			config.id = (int)row["id"];
+			config.WindMin = (double)row["windmin"];
+			config.WindMax = (double)row["windmax"]; 
+			config.ArrowNum = (int)row["arrownum"]; 
+			config.TaskOneScore = (int)row["taskonescore"]; 
+			config.TaskTwoScore = (int)row["tasktwoscore"];
+			config.TaskThreeScore = (int)row["taskthreescore"]; 
+			config.MoveSpeed = (int)row["movespeed"]; 
+			config.JianbaMode = (int)row["jianbatype"]; 
+			config.JianBaDistance = (float)(double)row["jianbadistance"];
+			config.Tip = (string)row["tip"]; 
+			config.HSpeed = (double)row["hspeed"];
 			// A repeated id replaces the earlier row, as the indexer assignment does in the other
 			// loaders.
-			if (levelsData.ContainsKey(tmp.id))
+			if (levelsData.ContainsKey(config.id))
 			{
-				levelsData[tmp.id] = tmp;
+				levelsData[config.id] = config;
 			}
 			else
 			{
-				levelsData.Add(tmp.id, tmp);
+				levelsData.Add(config.id, config);
 			}
 		}
 	}
@@ -121,14 +121,14 @@ public class GameData
 		string sqlQuery = string.Format("select * from bowconfig");
 		DataTable dt = Sql.ExecuteQuery (sqlQuery);
 		for (int i = 0, n = dt.Rows.Count; i < n; i++) {
-			var tmpRow = dt.Rows[i];
-			var tmp = new BowConfig();
-			tmp.id = (int)tmpRow["id"];
-			tmp.Name = (string)tmpRow["name"];
-			tmp.Power = (double)tmpRow["power"]; 
-			tmp.Price = (int)tmpRow["price"]; 
-			tmp.Desc = (string)tmpRow["desc"];
-			bowData[tmp.id] = tmp;
+			var row = dt.Rows[i];
+			var config = new BowConfig();
+			config.id = (int)row["id"];
+			config.Name = (string)row["name"];
+			config.Power = (double)row["power"]; 
+			config.Price = (int)row["price"]; 
+			config.Desc = (string)row["desc"];
+			bowData[config.id] = config;
 		}
 	}
 
@@ -137,14 +137,14 @@ public class GameData
 		string sqlQuery = string.Format("select * from arrowconfig");
 		DataTable dt = Sql.ExecuteQuery (sqlQuery);
 		for (int i = 0, n = dt.Rows.Count; i < n; i++) {
-			var tmpRow = dt.Rows[i];
-			var tmp = new ArrowConfig();
-			tmp.id = (int)tmpRow["id"];
-			tmp.Name = (string)tmpRow["name"];
-			tmp.Defend = (double)tmpRow["defend"]; 
-			tmp.Price = (int)tmpRow["price"]; 
-			tmp.Desc = (string)tmpRow["desc"];
-			arrowData[tmp.id] = tmp;
+			var row = dt.Rows[i];
+			var config = new ArrowConfig();
+			config.id = (int)row["id"];
+			config.Name = (string)row["name"];
+			config.Defend = (double)row["defend"]; 
+			config.Price = (int)row["price"]; 
+			config.Desc = (string)row["desc"];
+			arrowData[config.id] = config;
 		}
 	}
 
@@ -154,14 +154,14 @@ public class GameData
 		string sqlQuery = string.Format("select * from missionconfig");
 		DataTable dt = Sql.ExecuteQuery (sqlQuery);
 		for (int i = 0, n = dt.Rows.Count; i < n; i++) {
-			var tmpRow = dt.Rows[i];
-			var tmp = new MissionConfig();
-			tmp.id = (int)tmpRow["id"];
-			tmp.name = (string)tmpRow["name"];
-			tmp.desc = (string)tmpRow["desc"];
-			tmp.reward = (int)tmpRow["reward"];
-			tmp.time = (int)tmpRow["time"];
-			MissionData[tmp.id] = tmp;
+			var row = dt.Rows[i];
+			var config = new MissionConfig();
+			config.id = (int)row["id"];
+			config.name = (string)row["name"];
+			config.desc = (string)row["desc"];
+			config.reward = (int)row["reward"];
+			config.time = (int)row["time"];
+			MissionData[config.id] = config;
 		}
 	}
 

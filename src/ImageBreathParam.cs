@@ -14,7 +14,7 @@ public class ImageBreathParam : MonoBehaviour {
 	}
 
 	void Update () {
-		float temp = speed * Time.deltaTime;
+		float step = speed * Time.deltaTime;
 		// Alpha ramps between 0.3 and 1 by speed per second; at 0.071 one direction takes about
 		// ten seconds.
 		if (flag == 1) {
@@ -28,6 +28,6 @@ public class ImageBreathParam : MonoBehaviour {
 			}
 		}
 		// Alpha may overshoot a bound by one frame's step before the direction flips.
-		self.color = new Color(self.color.r, self.color.g, self.color.b, self.color.a+ temp*flag);
+		self.color = new Color(self.color.r, self.color.g, self.color.b, self.color.a+ step*flag);
 	}
 }

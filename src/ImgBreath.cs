@@ -11,7 +11,7 @@ public class ImgBreath : MonoBehaviour {
 	}
 
 	void Update () {
-		float temp = 0.071f * Time.deltaTime;
+		float step = 0.071f * Time.deltaTime;
 		if (flag == 1) {
 			// Scale swings between 0.9 and 1.1 at 0.071 per second, changing all three axes
 			// equally.
@@ -24,6 +24,6 @@ public class ImgBreath : MonoBehaviour {
 				flag = 1;
 			}
 		}
-		myTransform.localScale += new Vector3(temp, temp, temp) * flag;
+		myTransform.localScale += new Vector3(step, step, step) * flag;
 	}
 }

@@ -78,9 +78,9 @@ public class RatePanel : MonoBehaviour, LayerOderInterface {
     /// <summary>
     /// Counts seconds spent out of focus and resets the count when focus returns.
     /// </summary>
-    public void OnApplicationFocus(bool b)
+    public void OnApplicationFocus(bool hasFocus)
     {
-        if (b)
+        if (hasFocus)
         {
             if (count >= 3)
             {

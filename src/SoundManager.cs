@@ -179,27 +179,27 @@ public class SoundManager
         }
     }
 
-    public void SetVolume(float v)
+    public void SetVolume(float volume)
     {
-        v = v > 1 ? 1 : v;
-        v = v < 0 ? 0 : v;
+        volume = volume > 1 ? 1 : volume;
+        volume = volume < 0 ? 0 : volume;
 
-        AudioListener.volume = v;
+        AudioListener.volume = volume;
     }
 
 
-    public void SetEffectVolume(float v)
+    public void SetEffectVolume(float volume)
     {
-        v = v > 1 ? 1 : v;
-        v = v < 0 ? 0 : v;
-        this.eff.volume = v;
+        volume = volume > 1 ? 1 : volume;
+        volume = volume < 0 ? 0 : volume;
+        this.eff.volume = volume;
     }
 
-    public void SetBGMVolume(float v)
+    public void SetBGMVolume(float volume)
     {
-        v = v > 1 ? 1 : v;
-        v = v < 0 ? 0 : v;
-        this.bgm.volume = v;
+        volume = volume > 1 ? 1 : volume;
+        volume = volume < 0 ? 0 : volume;
+        this.bgm.volume = volume;
     }
 
     public void OpenBGM()
