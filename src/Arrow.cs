@@ -111,9 +111,9 @@ public class Arrow : MonoBehaviour
 
     public  void Shoot()
     {
-        var disToCener          = Vector3.Distance(myTransform.position, GameConfig.GetInstance().Center.position);
+        var disToCenter         = Vector3.Distance(myTransform.position, GameConfig.GetInstance().Center.position);
 
-        Drawer.FixStartVNoraml(disToCener);
+        Drawer.FixStartVNoraml(disToCenter);
 
         counter = 0;
         index   = 0;
@@ -154,13 +154,13 @@ public class Arrow : MonoBehaviour
             return;
         }
 
-        var go = collision.collider;
+        var hitCollider = collision.collider;
 
         // The hit point is where the line from head to tail crosses the target's center plane,
         // found by linear interpolation in z.
-        if (go.tag.CompareTo("jianba") == 0)
+        if (hitCollider.tag.CompareTo("jianba") == 0)
         {
-            var centerTransform = go.transform.FindChild("center");
+            var centerTransform = hitCollider.transform.FindChild("center");
             // Turning the collider to a trigger stops physics pushing the stuck arrow back.
             myTransform.GetComponent<BoxCollider>().isTrigger = true;
 
@@ -169,19 +169,19 @@ public class Arrow : MonoBehaviour
             float y = (ArrowTail.position.y - ArrowHead.position.y) * (zPos - ArrowHead.position.z) / (ArrowTail.position.z - ArrowHead.position.z) + ArrowHead.position.y;
             float x = (ArrowTail.position.x - ArrowHead.position.x) * (zPos - ArrowHead.position.z) / (ArrowTail.position.z - ArrowHead.position.z) + ArrowHead.position.x;
 
-            var horvalPos = (Vector2)centerTransform.position;
-            var pt        = new Vector2(x, y);
+            var centerPos = (Vector2)centerTransform.position;
+            var hitPoint  = new Vector2(x, y);
 
             // Grade comes from 2D distance in x and y to the center; a miss (grade 0) on the
             // target leaves the arrow flying.
-            int grade = GetGrade(Vector2.Distance(pt, horvalPos));
+            int grade = GetGrade(Vector2.Distance(hitPoint, centerPos));
             if (grade > 0)
             {
                 Debug.Log(grade.ToString() + "!!!!!!!!!!!!!!!!!!!");
                 IsLanded = true;
-                myTransform.SetParent(go.transform,true);
+                myTransform.SetParent(hitCollider.transform,true);
 
-                StartCoroutine(DelayPostHitPos(go.transform));
+                StartCoroutine(DelayPostHitPos(hitCollider.transform));
 
                 BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener(Msg.Msg_CameReturn, null);
                 BaseAllSceneSingleton<MSGCenter>.GetInstance().RunListener(Msg.Msg_JianbaDown, null);
@@ -190,10 +190,10 @@ public class Arrow : MonoBehaviour
                 StartCoroutine(DelayDestroyEff());
             }
         }
-        else if (go.tag.CompareTo("obstacle") == 0)
+        else if (hitCollider.tag.CompareTo("obstacle") == 0)
         {
             IsLanded = true;
-            myTransform.SetParent(go.transform, true);
+            myTransform.SetParent(hitCollider.transform, true);
 
             if (!IsLeave)
             {

@@ -148,25 +148,25 @@ public class MissionButton : MonoBehaviour
             int mode  = 1;
             // Mode 1 opens the panel to offer a new random mission; mode 2 opens it to collect the
             // current one.
-            var temp =  (GameObject) GameObject.Instantiate(LoadingManager.GetInstance().GetObject("prefab/ui/missionPanel"));
+            var panel =  (GameObject) GameObject.Instantiate(LoadingManager.GetInstance().GetObject("prefab/ui/missionPanel"));
 
             // The panel is parented two levels up so it covers the wider UI instead of sitting
             // inside the button.
-            temp.transform.SetParent(this.transform.parent.parent, false);
+            panel.transform.SetParent(this.transform.parent.parent, false);
 
-            temp.GetComponent<MissionPanel>().mode     = mode;
-            temp.GetComponent<MissionPanel>().curIndex = index;
+            panel.GetComponent<MissionPanel>().mode     = mode;
+            panel.GetComponent<MissionPanel>().curIndex = index;
         }
         else
         {
             int index = missionType;
             int mode  = 2;
-            var temp = (GameObject)GameObject.Instantiate(LoadingManager.GetInstance().GetObject("prefab/ui/missionPanel"));
+            var panel = (GameObject)GameObject.Instantiate(LoadingManager.GetInstance().GetObject("prefab/ui/missionPanel"));
 
-            temp.transform.SetParent(this.transform.parent.parent, false);
+            panel.transform.SetParent(this.transform.parent.parent, false);
 
-            temp.GetComponent<MissionPanel>().mode     = mode;
-            temp.GetComponent<MissionPanel>().curIndex = index;
+            panel.GetComponent<MissionPanel>().mode     = mode;
+            panel.GetComponent<MissionPanel>().curIndex = index;
         }
     }
 

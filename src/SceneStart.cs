@@ -38,10 +38,10 @@ public class SceneStart : SceneBase
     {
         string path = "prefab/ui/buyCoinPanel";
 
-        GameObject temp = GameObject.Instantiate(LoadingManager.GetInstance().GetObject(path)) as GameObject;
+        GameObject panel = GameObject.Instantiate(LoadingManager.GetInstance().GetObject(path)) as GameObject;
         // The coin panel is parented to the scene UI root, so it opens from any view that sends
         // the message.
-        temp.transform.SetParent(UIRoot, false);
+        panel.transform.SetParent(UIRoot, false);
     }
 
 }
